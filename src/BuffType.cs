@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum BuffType { Sidestep, Shield, AttackUp, CounterShield, Protective, ContinuousDamage }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty abstract base with no members.
+/// </summary>
+public abstract class Timer
+{
+}
