@@ -111,7 +111,7 @@ public class AdsManager : MonoBehaviour
     /// If the placement is not ready, Unity Ads is initialized again and readiness checked once
     /// more; if it is still not ready, rejectCallback runs at once and no ad shows.
     /// </summary>
-    public virtual void ShowReviveAds (Commons.SimpleDelegate callback, Commons.SimpleDelegate rejectCallback)
+    public virtual void ShowReviveAds (Commons.SimpleDelegate callback, Commons.SimpleDelegate rejectCallback = null)
     {
         if (!Advertisement.IsReady (reviveId)) {
             Advertisement.Initialize (gId);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Commons;
+using static Commons;
 
 /// <summary>
 /// Base panel: uiLevel 0 or more joins the UIManager stack, isInstant panels open at Start and are

@@ -34,6 +34,7 @@ public class UIBattle : UIBase
     private Vector3 monsterPosition;
     public bool isBoss;
     public int turn;
+    public static float turnMotionTime = 0.4f;
     public Transform monsterPanel;
     //================================================================
     public void SetMonster(UIMonster monster)

@@ -1,5 +1,5 @@
 using System.Collections;
-using Commons;
+using static Commons;
 using UnityEngine;
 
 public class UILoading : UIBase {

@@ -114,11 +114,11 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Options are not opened in the Ready state. Each call makes a new instance.
+    /// Options are not opened in the Intro state. Each call makes a new instance.
     /// </summary>
     public void OpenOption()
     {
-        if (GAMEManager.instance.gameState != GameState.Ready)
+        if (GAMEManager.instance.gameState != GameState.Intro)
         {
             Instantiate(prefOption, root);
         }

@@ -1,5 +1,5 @@
 using System.Collections;
-using Commons;
+using static Commons;
 using UnityEngine;
 using UnityEngine.UI;
 

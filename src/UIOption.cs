@@ -1,4 +1,4 @@
-using Commons;
+using static Commons;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Commons;
+using static Commons;
 
 /// <summary>
 /// Base for the UI tweens: waits delay seconds, plays Tween one way, then snaps to the end and
