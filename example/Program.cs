@@ -108,9 +108,10 @@ public static class Program
         lines.Add("panels: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<UIBase>().Where(u => u.isOpened).Select(u => u.name)));
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
-            if (string.IsNullOrEmpty(text.text) || text.GetComponentInParent<UIMapObject>() != null && text.GetComponentInParent<UIEffect>() == null) continue;
+            if (string.IsNullOrEmpty(text.text)) continue;
             var button = text.GetComponent<Selectable>();
-            lines.Add("  " + text.name + ": " + text.text.Replace("\n", " | ") + (button != null && !button.interactable ? " (disabled)" : ""));
+            var unit = text.GetComponentInParent<UIUnit>();
+            lines.Add("  " + (unit != null ? unit.unitName + " " : "") + text.name + ": " + text.text.Replace("\n", " | ") + (button != null && !button.interactable ? " (disabled)" : ""));
         }
         UIPlayer player = UIPlayer.instance;
         if (player != null && GAMEManager.instance.gameState == GameState.Play)

@@ -217,14 +217,10 @@ public class AdsManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// adsCallback here is whatever the last rewarded show stored, since interstitial calls never
-    /// set it. An interstitial is shown once, so it is destroyed and a new one is requested.
+    /// An interstitial is shown once, so it is destroyed and a new one is requested.
     /// </summary>
     void OnAdsClose (object sender, EventArgs args)
     {
-        if (adsCallback != null) {
-            adsCallback ();
-        }
         interstitialAds.Destroy ();
         RequestInstitialAds ();
     }

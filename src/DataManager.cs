@@ -25,6 +25,8 @@ public class DataManager: MonoBehaviour
     {
         // 데이터 버전 저장
         CryptedPlayerPrefs.SetString("DataVersion", newVersion);
+
+        if(callback != null) callback();
     }
 
     /// <summary>

@@ -108,9 +108,9 @@ public class InputEventHandler : MonoBehaviour
 				}
 				else if (ui.doBack)
 				{
-					// Back handlers replace the close action; when a list is given, every entry
-					// runs and the UI is not closed.
-					if (ui.onBack != null)
+					// Back handlers replace the close action; when the list has entries, every
+					// entry runs and the UI is not closed.
+					if (ui.onBack.Count > 0)
 					{
 						for (int i = 0; i < ui.onBack.Count; i++)
 						{

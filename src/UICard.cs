@@ -163,7 +163,7 @@ public class UICard : MonoBehaviour,
 		if (isUsable == false)
 			return;
 		
-		if (mode == OpenMode.Use)
+		if (mode != OpenMode.Show)
 		{
 			if (isSelected)
 				Deselect();
@@ -220,11 +220,11 @@ public class UICard : MonoBehaviour,
 		if (isSelected)
 			return;
 
-		// In Use mode during play, the card is taken when the player has room; otherwise the
-		// full-hand alert opens and the card is released after 0.5s.
+		// In Use or Get mode during play, the card is taken when the player has room; otherwise
+		// the full-hand alert opens and the card is released after 0.5s.
 		isSelected = true;
 		state = 2; // get state
-		if (mode == OpenMode.Use)
+		if (mode != OpenMode.Show)
 		{
 			if (GAMEManager.instance.gameState == GameState.Play)
 			{
@@ -421,7 +421,7 @@ public class UICard : MonoBehaviour,
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
-		if (mode == OpenMode.Use && isUsable)
+		if (mode != OpenMode.Show && isUsable)
 			Select();
 	}
 

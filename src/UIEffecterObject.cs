@@ -121,7 +121,7 @@ public class UIEffecterObject : UIMapObject
 					if (effectValue == 0)
 					{ // all up
 						EventManager.instance.AriseEvent(EffectEvent.Create(UnitMotion.Heal, player, player.maxHealthPoint - player.currHealthPoint, 0.0f));
-						player.SetHeal(player.maxHealthPoint);
+						player.SetHeal(100);
 					}
 					else
 					{ // part up
