@@ -44,5 +44,6 @@ public class UIMonster : UIUnit
 			reservedCards.Enqueue(cards[i]);
 		}
 		UIBattle.instance.SetMonsterCards(this, cards);
+		SetBattle(true);
 	}
 }

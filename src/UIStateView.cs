@@ -10,6 +10,11 @@ public class UIStateView : MonoBehaviour
 	[HideInInspector]
 	public UIUnit unit;
 
+	void Update()
+	{
+		Refresh();
+	}
+
 	public void Refresh()
 	{
 		if (unit != null)
