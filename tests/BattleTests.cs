@@ -5,7 +5,7 @@ using Xunit;
 public class BattleTests
 {
     /// <summary>Meets the monster ahead and waits for the first hand of cards.</summary>
-    static UIMonster Meet(string monster, int hp = 1)
+    public static UIMonster Meet(string monster, int hp = 1)
     {
         World.ClearMap();
         var unit = World.Place<UIMonster>(monster, 2);
@@ -16,7 +16,7 @@ public class BattleTests
         return unit;
     }
 
-    static void Attack()
+    public static void Attack()
     {
         for (int i = 0; i < 20 && !(UICardSelection.instance.isOpened && UICardSelection.instance.cards.All(c => c.isUsable)); i++)
             World.Do("wait 0.5");
