@@ -194,4 +194,31 @@ public class HelperTests
         World.Do("wait 1\nclick DiscardAll\nwait 7");
         Assert.Equal(0.6f, music.volume, 2);
     }
+
+    [Fact]
+    public void TheGradientColoursByHeightAndAFinishedStateFallsBackToItsDefault()
+    {
+        World.Reset();
+        var gradient = new GameObject("Title").AddComponent<Gradient>();
+        var mesh = new VertexHelper();
+        foreach (float y in new[] { 0f, 100f, 25f })
+            mesh.AddVert(new UIVertex { position = new Vector3(0, y), color = Color.white });
+        gradient.ModifyMesh(mesh);
+        var v = new UIVertex();
+        mesh.PopulateUIVertex(ref v, 0);
+        Assert.Equal(0, v.color.r);
+        mesh.PopulateUIVertex(ref v, 1);
+        Assert.Equal(255, v.color.r);
+        mesh.PopulateUIVertex(ref v, 2);
+        Assert.InRange(v.color.r, 62, 64);
+
+        var animator = new GameObject("Card").AddComponent<Animator>();
+        var state = new FinishAnimationState { defaultState = 0, currState = 3 };
+        animator.SetInteger("State", 2);
+        state.OnStateExit(animator, new AnimatorStateInfo(), 0);
+        Assert.Equal(2, animator.GetInteger("State"));
+        animator.SetInteger("State", 3);
+        state.OnStateExit(animator, new AnimatorStateInfo(), 0);
+        Assert.Equal(0, animator.GetInteger("State"));
+    }
 }
