@@ -73,6 +73,7 @@ public class ProgressTests
         World.Do("click Finish\nwait 4");
         Assert.Contains("GameOverTitle:", World.Screen);
         Assert.Contains("DeathScore: -200", World.Screen);
+        Assert.Contains("TotalScoreValue: " + GAMEManager.instance.totalScore, World.Screen);
         World.Do("click ScoreOK\nwait 4");
         Assert.Contains("NewGame: New game", World.Screen);
         World.NoErrors();
