@@ -95,14 +95,14 @@ namespace UnityEngine
                 foreach (var item in list) copy.Add(Copy(item, et, map));
                 return copy;
             }
-            var clone = value.GetType().IsValueType ? value : RuntimeHelpers.GetUninitializedObject(value.GetType());
-            if (!value.GetType().IsValueType || !value.GetType().IsPrimitive) CopyPlain(value, clone, map);
+            if (value.GetType().IsValueType) return value;
+            var clone = RuntimeHelpers.GetUninitializedObject(value.GetType());
+            CopyPlain(value, clone, map);
             return clone;
         }
 
         static void CopyPlain(object from, object to, Dictionary<Object, Object> map)
         {
-            if (from.GetType().IsValueType) return;
             for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsNotSerialized) f.SetValue(to, Copy(f.GetValue(from), f.FieldType, map));
