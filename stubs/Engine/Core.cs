@@ -65,7 +65,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild { get { return false; } }
-        public static void Log(object message) { Console.WriteLine(message); }
     }
 
     public static class Handheld
@@ -95,16 +94,17 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Values[key] = value;
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            Write();
         }
 
+        static void Write() { File.WriteAllText(FilePath, JsonSerializer.Serialize(values)); }
+
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) File.WriteAllText(FilePath, JsonSerializer.Serialize(values)); }
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Write(); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
-        public static void Save() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -130,16 +130,11 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
-        /// <summary>The state last played (no animation clips run here).</summary>
-        public string currentState { get; private set; }
 
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { return ints.TryGetValue(name, out int v) ? v : 0; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { currentState = stateName; }
+        public void SetBool(string name, bool value) { }
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
     }
 
     public class Camera : Behaviour
@@ -152,18 +147,16 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public string sortingLayerName = "Default";
-        public bool enabled = true;
     }
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger = true;
         public Vector2 offset;
     }
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         internal bool Overlaps(BoxCollider2D other)
         {
@@ -195,19 +188,17 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No sound is made: a source only records what it plays, and whether it is playing.</summary>
+    /// <summary>No sound is made: a source only records whether it is playing.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
         public bool isPlaying { get; private set; }
-        /// <summary>The stand-in's own: the clip last played once through this source.</summary>
-        public string lastOneShot { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { lastOneShot = clip.name; }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
     }
 

@@ -37,7 +37,6 @@ public static class CryptedPlayerPrefs
 
     static void Set(string key, string value) { PlayerPrefs.SetString(Encrypt(key), Encrypt(value)); }
 
-    public static bool HasKey(string key) { return PlayerPrefs.HasKey(Encrypt(key)); }
     public static void DeleteKey(string key) { PlayerPrefs.DeleteKey(Encrypt(key)); }
 
     public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }

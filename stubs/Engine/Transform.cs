@@ -68,18 +68,11 @@ namespace UnityEngine
             _parent.children.Insert(System.Math.Min(index, _parent.children.Count), this);
         }
 
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-
         public void DetachChildren()
         {
             foreach (var c in children.ToArray()) c.SetParent(null);
         }
 
-        public Transform Find(string n)
-        {
-            foreach (var c in children) if (c.name == n) return c;
-            return null;
-        }
     }
 
     public sealed class RectTransform : Transform

@@ -27,7 +27,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (var c in calls.ToArray()) Host.Guard(() => c()); }
         internal override UnityEventBase CloneWith(Func<object, object> retarget)
         {
@@ -42,7 +41,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg) { foreach (var c in calls.ToArray()) Host.Guard(() => c(arg)); }
         internal override UnityEventBase CloneWith(Func<object, object> retarget)
         {
@@ -111,9 +109,7 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        /// <summary>The alpha the last CrossFadeAlpha went to (faded at once here).</summary>
-        public float crossFadeAlpha { get; private set; } = 1f;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { crossFadeAlpha = alpha; }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
     }
 
     public class Text : Graphic
