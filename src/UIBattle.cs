@@ -211,7 +211,7 @@ public class UIBattle : UIBase
             if (UIPlayer.instance.reserveRevive)
             {
                 UIPlayer.instance.Revive();
-                for (int i = 0; i < monsters.Count; ++i)
+                for (int i = monsters.Count - 1; i >= 0; --i)
                 {
                     // Monsters left at exactly zero HP are cleared out during the revive.
                     if (monsters[i].currHealthPoint == 0)

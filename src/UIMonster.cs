@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A monster on the map: meeting the player starts a battle against it, or against its children when it
-/// is a group.
+/// is a group. A monster met while the player is invincible starts no battle.
 /// </summary>
 public class UIMonster : UIUnit
 {
@@ -15,6 +15,7 @@ public class UIMonster : UIUnit
 	{
 		if (StageManager.instance.isPlaying
 			&& GAMEManager.instance.gameState == GameState.Play
+			&& !UIPlayer.instance.isInvincibility
 			&& collision.gameObject.CompareTag("Player"))
 		{
 			UIBattle.instance.SetMonster(this);
@@ -29,6 +30,17 @@ public class UIMonster : UIUnit
 			}
 			StageManager.instance.StartBattle();
 		}
+	}
+
+	/// <summary>
+	/// A group whose last child leaves the battle is gone with it.
+	/// </summary>
+	public override void RemoveUnit()
+	{
+		base.RemoveUnit();
+		UIMonster group = thisTransform.parent.GetComponent<UIMonster>();
+		if (group != null && UIBattle.instance.GetMonsters().Count == 0)
+			Destroy(group.gameObject, 1f);
 	}
 
 	/// <summary>

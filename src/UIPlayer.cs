@@ -232,7 +232,8 @@ public class UIPlayer : UIUnit
 
 	public void FinishBattle()
 	{
-		buffs.Clear();
+		foreach (Buff buff in buffs.ToArray())
+			RemoveBuff(buff);
 		battleCards.Clear();
 		currCard = null;
 		targetUnit = null;

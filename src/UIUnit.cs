@@ -30,11 +30,13 @@ public class UIUnit : UIMapObject
 	private UIStateView stateView;
 
 	/// <summary>
-	/// Units stay shown in battle; the ones that fight show their health above them.
+	/// In battle only the player, the fighting monsters and the group that holds them stay shown; the ones
+	/// that fight show their health above them.
 	/// </summary>
 	public override void SetBattle(bool battle)
 	{
 		bool inBattle = battle && (this is UIPlayer || UIBattle.instance.GetMonsters().Contains(this));
+		gameObject.SetActive(!battle || inBattle || UIBattle.instance.GetMonsters().Exists(m => m.thisTransform.parent == thisTransform));
 		if (inBattle && stateView == null)
 		{
 			stateView = StageManager.instance.CreateStateView(this);
@@ -89,7 +91,7 @@ public class UIUnit : UIMapObject
 		return null;
 	}
 
-	private void RemoveBuff(Buff buff)
+	protected void RemoveBuff(Buff buff)
 	{
 		buffs.Remove(buff);
 		RemoveEffect(GetMotionEffect(buffMotions[(int)buff.bType]));
@@ -189,9 +191,13 @@ public class UIUnit : UIMapObject
 			stateView.Refresh();
 	}
 
+	/// <summary>
+	/// A fallen monster stays in the battle at 0 HP, in its Die motion, and leaves it a second later.
+	/// </summary>
 	protected virtual void Die()
 	{
-		RemoveUnit();
+		SetMotion(UnitMotion.Die);
+		EventManager.instance.AriseEvent(GameEvent.Create(this, RemoveUnit, 0, 1f));
 	}
 
 	public void SetHeal(int value)

@@ -21,15 +21,20 @@ public class BattleTests
         for (int i = 0; i < 20 && !(UICardSelection.instance.isOpened && UICardSelection.instance.cards.All(c => c.isUsable)); i++)
             World.Do("wait 0.5");
         var card = UICardSelection.instance.cards.First(c => c.cardType == CardType.Attack);
-        World.Do("drag " + card.name + " 540 1400\nwait 5");
+        World.Do("drag " + card.name + " 540 1400\nwait 6");
     }
 
     [Fact]
     public void AMonsterFadesIntoBattleAndTheLastMonsterDownWins()
     {
         World.NewGame();
-        Meet("Slimes", 0);
+        World.ClearMap();
+        var behind = World.Place<UIMonster>("Slime", -2);
+        var group = World.Place<UIMonster>("Slimes", 2);
+        World.Do("wait 3.5\nclick Exit\nwait 0.55");
         Assert.Equal(GameState.Battle, GAMEManager.instance.gameState);
+        Assert.False(behind.gameObject.activeSelf);
+        Assert.True(group.gameObject.activeSelf);
         Assert.Equal(2, UIBattle.instance.GetMonsters().Count);
         Assert.Contains("Slime HP: 12/12", World.Screen);
         Assert.Equal(3, UICardSelection.instance.cards.Count);
@@ -49,6 +54,35 @@ public class BattleTests
         Assert.Equal(GameState.Reward, GAMEManager.instance.gameState);
         Assert.Equal(1, StatisticsManager.instance.currPlayStatistics.GetValue("WinBattle"));
         Assert.Equal(2, StatisticsManager.instance.currPlayStatistics.GetValue("KillMonster", "Slime"));
+
+        World.Do("click DiscardAll\nwait 6");
+        Assert.True(group == null);
+        Assert.True(behind.gameObject.activeSelf);
+        Assert.False(UIBattle.instance.isOpened);
+        Assert.Equal(GameState.Play, GAMEManager.instance.gameState);
+        Assert.Equal(600f, UIPlayer.instance.velocity.y);
+        World.NoErrors();
+    }
+
+    [Fact]
+    public void WhenThePlayerAndTheLastMonstersFallTogetherContinueReachesTheWin()
+    {
+        World.NewGame();
+        Meet("Slimes");
+        var player = UIPlayer.instance;
+        player.currHealthPoint = 2;
+        foreach (var slime in UIBattle.instance.GetMonsters())
+        {
+            slime.minAttackDamage = slime.maxAttackDamage = 0;
+            slime.AddBuff(new Buff(player, BuffType.ContinuousDamage, 5) { startTurn = 0 });
+            player.AddBuff(new Buff(slime, BuffType.ContinuousDamage, 5) { startTurn = 0 });
+        }
+        World.Do("wait 2\ndrag Shield 540 1400\nwait 6");
+        Assert.True(StageManager.instance.gameOver.isOpened);
+        World.Do("click Revive\nwait 3");
+        Assert.True(UIWin.instance.isOpened);
+        Assert.Equal(GameState.Reward, GAMEManager.instance.gameState);
+        Assert.Equal(50, player.currHealthPoint);
         World.NoErrors();
     }
 

@@ -45,8 +45,10 @@ public class MapTests
         var player = UIPlayer.instance;
 
         World.Place<UIEffecterObject>("Hazard", 2);
+        World.Place<UIMonster>("Slime", 3);
         World.Do("wait 1");
         Assert.Equal(45, player.currHealthPoint);
+        Assert.Equal(GameState.Play, GAMEManager.instance.gameState);
         Assert.Equal(1, StatisticsManager.instance.currPlayStatistics.GetValue("Collision"));
         Assert.True(player.isInvincibility);
         World.Do("wait 1");

@@ -33,8 +33,10 @@ public class UnitTests
         slime.SetDamage(new Damage(DamageType.Normal, player, 100));
         Assert.Equal(0, slime.currHealthPoint);
         Assert.Equal(UnitMotion.Die, slime.currState);
-        Assert.Empty(UIBattle.instance.GetMonsters());
+        Assert.Single(UIBattle.instance.GetMonsters());
         World.Do("wait 1.5");
+        Assert.Empty(UIBattle.instance.GetMonsters());
+        World.Do("wait 1");
         Assert.True(slime == null);
         Assert.True(UIWin.instance.isOpened);
         World.NoErrors();
@@ -72,6 +74,18 @@ public class UnitTests
         player.SetDamage(new Damage(DamageType.Normal, slime, 100));
         Assert.Equal(36, player.currHealthPoint);
         World.NoErrors();
+    }
+
+    [Fact]
+    public void ABuffsLastingEffectEndsWithTheBattle()
+    {
+        Battle();
+        CardAction.Create(UICard.Create(player, "Protective", OpenMode.Use), "Protective").Play(player);
+        World.Do("wait 0.5");
+        Assert.Single(player.unitView.GetComponentsInChildren<UIEffect>());
+        StageManager.instance.FinishBattle();
+        World.Do("wait 0.05");
+        Assert.Empty(player.unitView.GetComponentsInChildren<UIEffect>());
     }
 
     [Fact]
