@@ -65,7 +65,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void WhenThePlayerAndTheLastMonstersFallTogetherContinueReachesTheWin()
+    public void AShieldCardTakesABiteAndWhenThePlayerAndTheLastMonstersFallTogetherContinueReachesTheWin()
     {
         World.NewGame();
         Meet("Slimes");
@@ -78,6 +78,8 @@ public class BattleTests
             player.AddBuff(new Buff(slime, BuffType.ContinuousDamage, 5) { startTurn = 0 });
         }
         World.Do("wait 2\ndrag Shield 540 1400\nwait 6");
+        // the shield card took one of the two bites of 1; the other and the damage over time of 5 landed
+        Assert.Equal(6, StatisticsManager.instance.currPlayStatistics.GetValue("DamagedValue"));
         Assert.True(StageManager.instance.gameOver.isOpened);
         World.Do("click Revive\nwait 3");
         Assert.True(UIWin.instance.isOpened);

@@ -13,12 +13,14 @@ public class MapTests
         int x = player.blockPositionX;
         World.Do("click Left\nwait 0.1");
         Assert.Equal(x - 1, player.blockPositionX);
-        Assert.Contains("map: Player (2,", World.Screen);
+        World.Place<UIEffecterObject>("Rock", 2, 3);
+        World.Do("wait 1");
+        Assert.True(player.isBlocked);
         World.Do("click Right\nwait 0.1");
         Assert.Equal(x, player.blockPositionX);
         player.blockPositionY = player.blockPositionY;
-        World.Place<UIEffecterObject>("Rock", 0, 1);
-        World.Do("wait 0.05\nclick Right\nwait 0.05");
+        World.Place<UIEffecterObject>("Rock", 0, 2);
+        World.Do("wait 0.05\nclick Left\nwait 0.05");
         Assert.Equal(x, player.blockPositionX);
 
         World.Place<UIEffecterObject>("Rock", 1);

@@ -71,7 +71,7 @@ public class OptionTests
         World.Do("click Option\nwait 0.5\nkey escape\nwait 0.5");
         Assert.Null(UIOption.instance);
         World.Do("key escape\nwait 0.5");
-        Assert.Contains("Message: QuitGame", World.Screen);
+        Assert.Contains("QuitGame: Quit the game?", World.Screen);
         World.Do("key escape\nwait 0.5");
         Assert.DoesNotContain("QuitGame", World.Screen);
         World.Do("key escape\nwait 0.5\nclick OK\nwait 0.2");

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class RankingTests
@@ -36,7 +38,8 @@ public class RankingTests
             string screen = World.Screen;
             Assert.Contains("ClearTitle:", screen);
             Assert.Contains("StageScore: 100", screen);
-            int total = GAMEManager.instance.totalScore;
+            int total = new[] { "Death", "Collision", "Card", "Stage", "Damage", "Monster" }
+                .Sum(kind => int.Parse(Regex.Match(screen, kind + "Score: (-?[0-9]+)").Groups[1].Value));
             Assert.Contains("TotalScoreValue: " + total, screen);
             World.Do("click ScoreOK\nwait 0.5\ntype NickNameInput a-b\nclick NickOK\nwait 0.5");
             Assert.Contains("Message: A nickname needs three letters", World.Screen);
@@ -52,8 +55,7 @@ public class RankingTests
             ClearLastStage();
             World.Do("click ScoreOK\nwait 0.5\ntype NickNameInput Runner\nclick NickOK\nwait 1");
             Assert.True(StageManager.instance.rankingCredit.isOpened);
-            Assert.DoesNotContain("Ranking: 1.", World.Screen);
-            Assert.Contains("Ranking: ", World.Screen);
+            Assert.Contains("Ranking: Connection refused", World.Screen);
             World.NoErrors();
         }
         finally

@@ -25,9 +25,8 @@ public class RankingServer
     {
         var server = new RankingServer(args.Length > 0 ? int.Parse(args[0]) : 8888);
         server.Start();
-        Console.WriteLine("Ranking server on port " + (args.Length > 0 ? args[0] : "8888") + "; Enter stops it.");
-        Console.ReadLine();
-        server.Stop();
+        Console.WriteLine("Ranking server on port " + (args.Length > 0 ? args[0] : "8888") + "; Ctrl+C or kill stops it.");
+        System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
     }
 
     public void Start()
