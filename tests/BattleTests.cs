@@ -10,8 +10,7 @@ public class BattleTests
         World.ClearMap();
         var unit = World.Place<UIMonster>(monster, 2);
         World.Do("wait 3.5\nclick Exit\nwait 0.5");
-        if (hp > 0)
-            foreach (var u in UIBattle.instance.GetMonsters()) u.currHealthPoint = hp;
+        foreach (var u in UIBattle.instance.GetMonsters()) u.currHealthPoint = hp;
         World.Do("wait 0.05");
         return unit;
     }

@@ -23,9 +23,9 @@ public class RankingServer
 
     public static void Main(string[] args)
     {
-        var server = new RankingServer(args.Length > 0 ? int.Parse(args[0]) : 8888);
-        server.Start();
-        Console.WriteLine("Ranking server on port " + (args.Length > 0 ? args[0] : "8888") + "; Ctrl+C or kill stops it.");
+        int port = args.Length > 0 ? int.Parse(args[0]) : 8888;
+        new RankingServer(port).Start();
+        Console.WriteLine("Ranking server on port " + port + "; Ctrl+C or kill stops it.");
         System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
     }
 
