@@ -223,7 +223,8 @@ public class DataManager: MonoBehaviour
     /// </summary>
     public Statistics LoadStatistics(string statId = "")
     {
-        Statistics st = new Statistics(string.Empty);
+        Statistics st = new Statistics(statId);
+        FileStream file = null;
         try
         {
             // 현재 통계 정보를 읽은 데이터의 기준 버전이
@@ -232,7 +233,6 @@ public class DataManager: MonoBehaviour
             {
                 // 역직렬화
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream file = null;
 
                 if(string.IsNullOrEmpty(statId))
                 {
@@ -271,6 +271,7 @@ public class DataManager: MonoBehaviour
         {
             // 기존 통계 로드 실패하면
             // 새로 통계 생성
+            if(file != null) file.Close();
             st.statisticsId = statId;
             return st;
         }

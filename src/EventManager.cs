@@ -37,18 +37,19 @@ public class EventManager : MonoBehaviour {
 		}
 		else {
 			// Other priorities scan from the back for the nearest event whose priority is at least
-			// as high. This keeps higher priorities ahead.
-			int index = eventQueue.Count - 1;
-			for (int i=index; i>=0; i--) {
+			// as high and go right after it, or to the front when there is none. This keeps higher
+			// priorities ahead.
+			int index = eventQueue.Count;
+			for (int i=index-1; i>=0; i--) {
 				if (eventQueue [i].priority >= evt.priority) {
-					eventQueue.Insert (index, evt);
-					if(eventQueueWaiter == null) {
-						eventQueueWaiter = EventQueueWaiter();
-						StartCoroutine(eventQueueWaiter);
-					}
 					break;
 				}
 				index = i;
+			}
+			eventQueue.Insert (index, evt);
+			if(eventQueueWaiter == null) {
+				eventQueueWaiter = EventQueueWaiter();
+				StartCoroutine(eventQueueWaiter);
 			}
 		}
 	}

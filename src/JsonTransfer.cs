@@ -49,7 +49,7 @@ public class JsonTransfer: MonoBehaviour
                 List<string> keys = new List<string>(jd.Keys);
                 for(int i = 0; i < keys.Count; i++)
                 {
-                    result.Add(keys[i], jd[keys[i]].ToString());
+                    result.Add(keys[i], jd[keys[i]] == null ? string.Empty : jd[keys[i]].ToString());
                 }
             }
             else if(root["data"].Count > 0)

@@ -311,12 +311,19 @@ public class SoundManager : MonoBehaviour
 
         for (int i = 0; i < ass.Length; ++i)
         {
-            // This also raises the music to the full volume, ignoring the 30% or 60% level, until
-            // the next fade.
             if (ass[i].isPlaying)
             {
                 ass[i].volume = soundVolume;
             }
         }
+
+        // The music goes straight to its 30% or 60% level, and a fade under way, which aimed at
+        // the old volume, stops.
+        if (volumeFader != null)
+        {
+            StopCoroutine(volumeFader);
+            volumeFader = null;
+        }
+        bgAudio.volume = soundVolume * (reduceBGSound ? 0.3f : 0.6f);
     }
 }

@@ -23,6 +23,10 @@ public class UITutorial : UIBase
             {
                 return pages.Length;
             }
+            if (tutorialCounts.Length <= tutorialIndex)
+            {
+                return 0;
+            }
            
             return tutorialCounts[tutorialIndex];
         }

@@ -101,7 +101,7 @@ public abstract class UITweener : MonoBehaviour {
 		} else {
 			yield return new WaitForSeconds(delay);
 		}
-		yield return StartCoroutine(Tween(isForward));
+		yield return Tween(isForward);
 		FinishTween(isForward);
 	}
 

@@ -113,6 +113,10 @@ public class UIWin : UIBase {
 	}
 
 	public void DiscardAll() {
+		if(isClosed) {
+			return;
+		}
+		isClosed = true;
 		for (int i = 0; i < cards.Count; i++) {
 			cards[i].Discard();
 		}

@@ -111,7 +111,7 @@ public class BattleTests
         World.Do("click " + rewards[1].name + "\nclick " + rewards[0].name + "\nwait 0.2");
         Assert.True(rewards[0].isSelected);
         Assert.False(rewards[1].isSelected);
-        World.Do("click Take\nwait 4");
+        World.Do("click Take\nclick DiscardAll\nwait 4");
         Assert.Equal(8, UIPlayer.instance.currCardCount);
         Assert.Contains(rewards[0], UIPlayer.instance.haveCardList);
         Assert.Equal(GameState.Play, GAMEManager.instance.gameState);

@@ -60,6 +60,12 @@ public class CardTests
         Assert.Contains("Page: 1/4", World.Screen);
         tutorial.GoPrevPage();
         Assert.Contains("Tutorial4:", World.Screen);
+
+        tutorial.Close();
+        StageManager.instance.OpenTutorial(3);
+        World.Do("wait 0.5");
+        Assert.True(tutorial.isOpened);
+        Assert.All(tutorial.pages, p => Assert.False(p.activeSelf));
         World.NoErrors();
     }
 }

@@ -34,6 +34,13 @@ public class HelperTests
         World.Do("wait 0.2");
         Assert.Equal("c", log[4]);
         Assert.Equal(5, log.Count);
+
+        events.AriseEvent(GameEvent.Create(log, () => log.Add("p2"), 2));
+        events.AriseEvent(GameEvent.Create(log, () => log.Add("p1"), 1));
+        events.AriseEvent(GameEvent.Create(log, () => log.Add("q1"), 1));
+        events.AriseEvent(GameEvent.Create(log, () => log.Add("p0")));
+        World.Do("wait 0.2");
+        Assert.Equal(new[] { "p2", "p1", "q1", "p0" }, log.GetRange(5, log.Count - 5));
     }
 
     [Fact]
@@ -97,6 +104,16 @@ public class HelperTests
         Assert.InRange(scales[2].transform.localScale.x, 1.6f, 2f);
         World.Do("wait 0.5");
         Assert.Equal(new[] { 1, 2, 2 }, finishes);
+
+        scales[0].delay = 0.2f;
+        scales[0].PlayForward();
+        World.Do("wait 0.4");
+        scales[0].PlayForward();
+        World.Do("wait 0.1");
+        Assert.Equal(1f, scales[0].transform.localScale.x);
+        World.Do("wait 0.7");
+        Assert.Equal(2f, scales[0].transform.localScale.x);
+        Assert.Equal(2, finishes[0]);
     }
 
     [Fact]
@@ -183,7 +200,9 @@ public class HelperTests
     {
         World.NewGame();
         var music = SoundManager.instance.bgAudio;
-        World.Do("wait 4");
+        World.Do("click Option\nwait 0.2\nclick Sound\nclick Close\nwait 4");
+        Assert.Equal(0f, music.volume);
+        World.Do("click Option\nwait 0.2\nclick Sound\nclick Close\nwait 4");
         Assert.True(music.isPlaying);
         Assert.Equal("dune_bgm", music.clip.name);
         Assert.Equal(0.6f, music.volume, 2);

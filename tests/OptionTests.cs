@@ -96,5 +96,9 @@ public class OptionTests
         StatisticsManager.instance.InitStatistics(true);
         Assert.Equal(1, StatisticsManager.instance.totalPlayStatistics.GetValue("UseOasis"));
         Assert.Equal(0, StatisticsManager.instance.currPlayStatistics.GetValue("UseOasis"));
+
+        StatisticsManager.instance.InitStatistics(false);
+        DataManager.instance.SaveUserData();
+        Assert.Equal(1, DataManager.instance.LoadStatistics().GetValue("UseOasis"));
     }
 }

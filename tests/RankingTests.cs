@@ -47,6 +47,7 @@ public class RankingTests
             Assert.Equal("Runner", StageManager.instance.nickNameInput.nickNameText.text);
             World.Do("click NickOK\nwait 1");
             Assert.Contains("Ranking: 1. Runner " + total, World.Screen);
+            Assert.Equal("", JsonTransfer.ParseJson("{\"error\":\"false\",\"message\":\"\",\"data\":[{\"nickname\":null}]}")["nickname"]);
             Assert.Equal(1, StatisticsManager.instance.totalPlayStatistics.GetValue("Ranking"));
             World.Do("click RankingOK\nwait 4");
             Assert.Contains("NewGame: New game", World.Screen);
