@@ -188,6 +188,7 @@ public class AdsManager : MonoBehaviour
     {
         if (interstitialAds != null) {
             if (!interstitialAds.IsLoaded ()) {
+                interstitialAds.Destroy ();
                 RequestInstitialAds ();
             } else {
                 interstitialAds.Show ();

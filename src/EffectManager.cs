@@ -70,6 +70,7 @@ public class EffectManager: MonoBehaviour
 
             // 기존 타겟 mark 종료
             targetEffect.targetUnit.RemoveEffect("Target");
+            targetEffect = null;
         }
 
         // 새로 표시

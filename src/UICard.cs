@@ -35,8 +35,7 @@ public class UICard : MonoBehaviour,
 		if (card != null)
 		{
 			card.ownerUnit = null;
-			// This hides the state image of the source card, not of the copy.
-			stateImg.gameObject.SetActive(false);
+			card.stateImg.gameObject.SetActive(false);
 			card.mode = OpenMode.Show;
 			card.openCount = openCount;
 			card.isSelected = false;

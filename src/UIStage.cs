@@ -203,7 +203,7 @@ public class UIStage : MonoBehaviour {
                     return false;
                 }
 
-                effText[i] = ex + "," + ey;
+                effText[i] = (ex % StageManager.instance.blockCount) + "," + ey;
             }
 
             for (int i =0; i < effText.Length; ++i)
@@ -213,6 +213,10 @@ public class UIStage : MonoBehaviour {
             return true;
         }
 
+        if (!this.CheckProperPosition(x, y))
+        {
+            return false;
+        }
         objectPos.Add(x + "," + y);
         return true;
     }
