@@ -46,9 +46,7 @@ public class SocialManager : MonoBehaviour
             {
                 if (authenticated)
                 {
-                    // The total score is cast to long for the leaderboard. Any fractional part is
-                    // truncated.
-                    Social.ReportScore((long)GAMEManager.instance.totalScore, leaderBoardId, success =>
+                    Social.ReportScore(GAMEManager.instance.totalScore, leaderBoardId, success =>
                     {
                         if (success)
                         {
@@ -70,7 +68,7 @@ public class SocialManager : MonoBehaviour
         }
         else
         {
-            Social.ReportScore((long)GAMEManager.instance.totalScore, leaderBoardId, success =>
+            Social.ReportScore(GAMEManager.instance.totalScore, leaderBoardId, success =>
             {
                 if (success)
                 {
@@ -114,7 +112,7 @@ public class SocialManager : MonoBehaviour
     /// </summary>
     public void SetAchievement(int achvCode, int achvCount = 1, int maxCount = 1)
     {
-        double progress = (double)achvCount / (double)maxCount * 100.0;
+        double progress = (double)achvCount / maxCount * 100.0;
 
         string achievementId = GetAchievementId(achvCode);
 
@@ -266,16 +264,16 @@ public class SocialManager : MonoBehaviour
                 }
                 break;
             case "WinBattle":
-                int j = total.GetValue("WinBattle");
-                if (j == 1)
+                int w = total.GetValue("WinBattle");
+                if (w == 1)
                 {
                     SetAchievement(6);
                 }
                 // The guard stops reporting once the count passes the cap, since the progress
                 // would exceed 100%.
-                if (j <= 100)
+                if (w <= 100)
                 {
-                    SetAchievement(25, j, 100);
+                    SetAchievement(25, w, 100);
                 }
                 break;
             case "GetCard":
@@ -301,23 +299,23 @@ public class SocialManager : MonoBehaviour
 
                     if (!isInit)
                     {
-                        bool b = false;
-                        int c = 1;
+                        bool found = false;
+                        int count = 1;
                         for (int l = k + 1; l < hList.Count; ++l)
                         {
                             if (hList[k].name == hList[l].name)
                             {
-                                c++;
+                                count++;
 
-                                if (c == 5)
+                                if (count == 5)
                                 {
                                     SetAchievement(12);
-                                    b = true;
+                                    found = true;
                                     break;
                                 }
                             }
                         }
-                        if (b) break;
+                        if (found) break;
                     }
                 }
 
