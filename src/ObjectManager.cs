@@ -185,7 +185,7 @@ public class ObjectManager : MonoBehaviour
 
     public void SetMapObjectPosition(UIMapObject obj)
     {
-        Vector3 uiPos = obj.mapPosition - (Vector2)UIFocusCamera.instance.finalPosition;
+        Vector3 uiPos = obj.mapPosition - UIFocusCamera.instance.finalPosition;
 
         // 아래로 멀어짐
         if (uiPos.y < bottomObjectOffset)

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Controls UICard.cs.
+/// A card on screen: opened, chosen, dragged onto a target and used in battle, or shown in the card lists.
 /// </summary>
 public class UICard : MonoBehaviour,
 	IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IEndDragHandler, IDragHandler
@@ -246,7 +246,7 @@ public class UICard : MonoBehaviour,
 				{
 					UICard card = UIWin.instance.cards[i];
 					// if other targets selected, deselect
-					if (card != (this as UICard) && card.isSelected)
+					if (card != this && card.isSelected)
 						card.Deselect();
 				}
 			}
@@ -257,7 +257,7 @@ public class UICard : MonoBehaviour,
 			{
 				UICard card = UICardSelection.instance.cards[i];
 				// if other targets selected, deselect
-				if (card != (this as UICard) && card.isSelected)
+				if (card != this && card.isSelected)
 					card.Deselect();
 			}
 		}
@@ -272,7 +272,7 @@ public class UICard : MonoBehaviour,
 			for (int i = 0; i < UIWin.instance.cards.Count; i++)
 			{
 				UICard card = UIWin.instance.cards[i];
-				if (card != (this as UICard))
+				if (card != this)
 					card.Discard();
 				else
 					UIWin.instance.cardMotions[i].PlayForward();
@@ -320,7 +320,7 @@ public class UICard : MonoBehaviour,
 			{
 				// Every other hand card goes back into battleCards; this one is reserved on the
 				// owner, and the selection is marked in use.
-				if ((handCards[i] as UICard) != this) // to other cards
+				if (handCards[i] != this) // to other cards
          {
 					handCards[i].RepackCard(); // return to deck
 				}
