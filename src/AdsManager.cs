@@ -6,7 +6,7 @@ using GoogleMobileAds.Api;
 
 public class AdsManager : MonoBehaviour
 {
-    static string gId = "YOUR_UNITY_ADS_GAME_ID";
+    static string gameId = "YOUR_UNITY_ADS_GAME_ID";
     static string appId = "YOUR_ADMOB_APP_ID";
     static string loadingBannerId = "YOUR_LOADING_BANNER_UNIT_ID";
     static string gameOverBannerId = "YOUR_GAME_OVER_BANNER_UNIT_ID";
@@ -62,10 +62,10 @@ public class AdsManager : MonoBehaviour
     }
     public virtual void InitAds ()
     {
-        Advertisement.Initialize (gId);
+        Advertisement.Initialize (gameId);
         MobileAds.Initialize (appId);
         RequestBannerAds ();
-        RequestInstitialAds ();
+        RequestInterstitialAds ();
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ public class AdsManager : MonoBehaviour
     /// <summary>
     /// Each call builds a new interstitial and subscribes OnAdsClose to that instance.
     /// </summary>
-    void RequestInstitialAds ()
+    void RequestInterstitialAds ()
     {
         interstitialAds = new InterstitialAd (interstitialId);
         AdRequest request = new AdRequest.Builder ().Build ();
@@ -114,7 +114,7 @@ public class AdsManager : MonoBehaviour
     public virtual void ShowReviveAds (Commons.SimpleDelegate callback, Commons.SimpleDelegate rejectCallback = null)
     {
         if (!Advertisement.IsReady (reviveId)) {
-            Advertisement.Initialize (gId);
+            Advertisement.Initialize (gameId);
         }
         if (Advertisement.IsReady (reviveId)) {
             // Callbacks live in shared fields, so a later show replaces them before an earlier
@@ -134,7 +134,7 @@ public class AdsManager : MonoBehaviour
     public virtual void ShowEffecterAds (string adsId, Commons.SimpleDelegate callback, Commons.SimpleDelegate rejectCallback)
     {
         if (!Advertisement.IsReady (adsId)) {
-            Advertisement.Initialize (gId);
+            Advertisement.Initialize (gameId);
         }
         if (Advertisement.IsReady (adsId)) {
             adsCallback = callback;
@@ -189,7 +189,7 @@ public class AdsManager : MonoBehaviour
         if (interstitialAds != null) {
             if (!interstitialAds.IsLoaded ()) {
                 interstitialAds.Destroy ();
-                RequestInstitialAds ();
+                RequestInterstitialAds ();
             } else {
                 interstitialAds.Show ();
             }
@@ -223,6 +223,6 @@ public class AdsManager : MonoBehaviour
     void OnAdsClose (object sender, EventArgs args)
     {
         interstitialAds.Destroy ();
-        RequestInstitialAds ();
+        RequestInterstitialAds ();
     }
 }

@@ -25,7 +25,7 @@ public class GameEvent {
 
 	private object funcObject = null;
 	public Commons.SimpleDelegate func;
-	public Commons.IntDelegate func2;
+	public Commons.IntDelegate intFunc;
 
 	/// <summary>
 	/// Priority, the delays and the creation time are fixed here. createTime comes from Time.time,
@@ -47,7 +47,7 @@ public class GameEvent {
 		GameEvent evt = new GameEvent ();
 		evt.funcObject = obj;
 		evt.priority = prior;
-		evt.func2 = evtFunc;
+		evt.intFunc = evtFunc;
 		evt.value = value;
 		evt.eventDelay = delay;
 		evt.finishDelay = finDelay;
@@ -59,8 +59,8 @@ public class GameEvent {
 		if (funcObject == null) { return "Null Object Method Call."; }
 		if (func != null) {
 			return funcObject.ToString() + "-" + func.Method.Name;
-		} else if (func2 != null) {
-			return funcObject.ToString() + "-" + func2.Method.Name;
+		} else if (intFunc != null) {
+			return funcObject.ToString() + "-" + intFunc.Method.Name;
 		} else {
 			return funcObject.ToString() + "-NULL";
 		}
@@ -74,7 +74,7 @@ public class GameEvent {
 		if (funcObject == null) { return true; }
 		// If both delegates are set, both run, func first.
 		if (func != null) { func (); }
-		if(func2 != null) { func2(value); }
+		if(intFunc != null) { intFunc(value); }
 		return true;
 	}
 

@@ -132,9 +132,9 @@ public class NetworkManager : MonoBehaviour
             yield break;
         }
 
-        string Parameter = "/" + WWW.EscapeURL(get);
+        string parameter = "/" + WWW.EscapeURL(get);
 
-        WWW www = new WWW(url + Parameter);
+        WWW www = new WWW(url + parameter);
 
         yield return StartCoroutine(Timeout(www, 7f));
 
@@ -198,17 +198,17 @@ public class NetworkManager : MonoBehaviour
             yield break;
         }
 
-        string Parameter = "?";
+        string parameter = "?";
         foreach (KeyValuePair<string, string> keyValuePair in param)
         {
-            if (Parameter != "?")
+            if (parameter != "?")
             {
-                Parameter += "&";
+                parameter += "&";
             }
-            Parameter += (WWW.EscapeURL(keyValuePair.Key) + "=" + WWW.EscapeURL(keyValuePair.Value));
+            parameter += (WWW.EscapeURL(keyValuePair.Key) + "=" + WWW.EscapeURL(keyValuePair.Value));
         }
 
-        WWW www = new WWW(url + Parameter);
+        WWW www = new WWW(url + parameter);
 
         yield return StartCoroutine(Timeout(www, 7f));
 

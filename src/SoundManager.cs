@@ -83,7 +83,7 @@ public class SoundManager : MonoBehaviour
         get
         {
             // Vibration is stored as 0 for off and 1 for on.
-            return vibration == 0 ? true : false;
+            return vibration == 0;
         }
         set
         {
@@ -307,13 +307,13 @@ public class SoundManager : MonoBehaviour
 
     void UpdateSoundVolume()
     {
-        AudioSource[] ass = FindObjectsOfType<AudioSource>();
+        AudioSource[] audioSources = FindObjectsOfType<AudioSource>();
 
-        for (int i = 0; i < ass.Length; ++i)
+        for (int i = 0; i < audioSources.Length; ++i)
         {
-            if (ass[i].isPlaying)
+            if (audioSources[i].isPlaying)
             {
-                ass[i].volume = soundVolume;
+                audioSources[i].volume = soundVolume;
             }
         }
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
-/// Controls UICardList.cs.
+/// Lists the held cards on the map, or the hand and deck with open-count marks in battle.
 /// </summary>
 public class UICardList : UIBase
 {
@@ -70,8 +70,8 @@ public class UICardList : UIBase
 			}
 
 			// B-version of sort
-			int atkC = 0;
-			int skiC = 0;
+			int atkCardCount = 0;
+			int skillCardCount = 0;
 			// Finds the lowest openCount and how many cards share it; if fewer than 3 do, the
 			// other cards are marked yellow rather than red.
 			if (cards.Count > 0)
@@ -128,15 +128,15 @@ public class UICardList : UIBase
 					// Grid로 카드 정렬 이후 코드
 					cards[i].transform.SetParent(grid, false);
 
-					if (cards[i].cardType == CardType.Attack) atkC++;
-					else if (cards[i].cardType == CardType.Skill) skiC++;
+					if (cards[i].cardType == CardType.Attack) atkCardCount++;
+					else if (cards[i].cardType == CardType.Skill) skillCardCount++;
 				}
 			}
 
 			// Set counts
 			totalCount.text = cards.Count.ToString() + "/" + UIPlayer.instance.currCardCount;
-			atkCount.text = "x" + atkC.ToString();
-			skillCount.text = "x" + skiC.ToString();
+			atkCount.text = "x" + atkCardCount.ToString();
+			skillCount.text = "x" + skillCardCount.ToString();
 		}
 		else
 		{

@@ -83,8 +83,8 @@ public class UINumber : MonoBehaviour {
 		hiddenNumberText.text = to.ToString();
 		// When the number drops the hidden text sits above and the roller moves down, and the
 		// reverse when it rises, one textHeight over duration.
-		int rollDrct = from - to;
-		if(rollDrct > 0) {
+		int rollDirection = from - to;
+		if(rollDirection > 0) {
 			hiddenNumberText.transform.localPosition =  numberText.transform.localPosition + Vector3.up * textHeight;
 		} else {
 			hiddenNumberText.transform.localPosition = numberText.transform.localPosition + Vector3.down * textHeight;
@@ -95,7 +95,7 @@ public class UINumber : MonoBehaviour {
 		// return to.
 		rollerOrigin = roller.transform.localPosition;
 		while (dt < duration) {
-			if(rollDrct > 0) {
+			if(rollDirection > 0) {
 				roller.transform.localPosition = rollerOrigin + Vector3.down * (textHeight * dt) / duration;
 			} else {
 				roller.transform.localPosition = rollerOrigin + Vector3.up * (textHeight * dt) / duration;
