@@ -467,8 +467,7 @@ public class StageManager : MonoBehaviour
 
     public UIStateView CreateStateView(UIUnit unit)
     {
-        UIStateView obj = Instantiate(prefStateView, unit.thisTransform).GetComponent<UIStateView>();
-        return obj;
+        return Instantiate(prefStateView, unit.thisTransform).GetComponent<UIStateView>();
     }
 
     /// <summary>

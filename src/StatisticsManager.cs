@@ -86,8 +86,7 @@ public class StatisticsManager : MonoBehaviour
         int score = 0;
         for (int i = 0; i < monsterIds.Length; i++)
         {
-            int c = currPlayStatistics.GetValue("KillMonster", monsterIds[i]);
-            score += monsterValues[i] * c;
+            score += monsterValues[i] * currPlayStatistics.GetValue("KillMonster", monsterIds[i]);
         }
 
         return score;

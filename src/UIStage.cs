@@ -113,8 +113,7 @@ public class UIStage : MonoBehaviour {
 					}
 
 					int index = Random.Range(0, this.blockObjects.Length);
-					string s = blockObjects[index];
-					UIMapObject blockObj = ObjectManager.instance.CreateMapObject(s, StageManager.instance.objectRoot);
+					UIMapObject blockObj = ObjectManager.instance.CreateMapObject(blockObjects[index], StageManager.instance.objectRoot);
 					if (this.AddObject(blockObj, x, y))
 					{
 						// A placed block skips the next 8 rows, plus the loop step, so blocks are
@@ -153,9 +152,7 @@ public class UIStage : MonoBehaviour {
                         if (objList.Count > 0)
                         {
                             int index = Random.Range(0, objList.Count);
-
-                            string s = objList[index];
-                            UIMapObject effObj = ObjectManager.instance.CreateMapObject(s, StageManager.instance.objectRoot);
+                            UIMapObject effObj = ObjectManager.instance.CreateMapObject(objList[index], StageManager.instance.objectRoot);
                             if (this.AddObject(effObj, x, y))
                             {
                                 objList.RemoveAt(index);
