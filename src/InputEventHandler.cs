@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Controls InputEventHandler.cs.
+/// Turns button presses and the back key into queued game events.
 /// </summary>
 public class InputEventHandler : MonoBehaviour
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Controls UICardInfo.cs.
+/// Shows one card enlarged, with an OK button, or with a Remove button while a card is being replaced.
 /// </summary>
 public class UICardInfo : UIBase
 {

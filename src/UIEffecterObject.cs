@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Controls UIEffecterObject.cs.
+/// A map object that acts on the player on contact (hazard, oasis, card sanctum, root or block),
+/// after an ad when isAds is set.
 /// </summary>
 public class UIEffecterObject : UIMapObject
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Controls UIMapObject.cs.
+/// An object placed by map position; it registers with ObjectManager unless ignoreMap is set.
 /// </summary>
 public class UIMapObject : MonoBehaviour
 {
